@@ -10,7 +10,7 @@ namespace Dorvafen.ScriptExchangeAdapter.StandardAdapter
     /// <summary>
     /// Hosts the store-and-forward provider and forwards stored messages on a timer.
     /// </summary>
-    class StoreAndForwardServiceHost : ServiceBase
+    public class StoreAndForwardServiceHost : ServiceBase
     {
         private System.Timers.Timer timer;
         private ServiceHost host;
@@ -39,11 +39,9 @@ namespace Dorvafen.ScriptExchangeAdapter.StandardAdapter
             timer.Enabled = true;
         }
 
-        /// <summary>
-        /// The timer is not stopped here, so a tick can still fire after the host is closed.
-        /// </summary>
         protected override void OnStop()
         {
+            timer.Enabled = false;
             if (host != null && host.State != CommunicationState.Closed) { 
                 host.Close(); 
             }
