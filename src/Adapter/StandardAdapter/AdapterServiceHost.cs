@@ -33,7 +33,7 @@ namespace dorvaFen.Adapter.StandardAdapter
             {
                 LogHelper.WriteInfo("Adapter Service Host is initialising...");
 
-                _host = new ServiceHost(typeof(AdapterService));
+                _host = new ServiceHost(new AdapterService());
 
                 // Credentials must be set before Open; the host cannot change them once opened.
                 SetupInboundHost(ref _host);

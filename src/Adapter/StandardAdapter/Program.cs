@@ -7,6 +7,7 @@ using dorvaFen.Adapter.Common;
 using dorvaFen.Adapter.Common.Configuration;
 using dorvaFen.Adapter.Common.Helpers;
 using dorvaFen.Adapter.Common.Interfaces;
+using Dorvafen.ScriptExchangeAdapter.StandardAdapter;
 
 namespace dorvaFen.Adapter.StandardAdapter
 {

@@ -48,8 +48,8 @@ namespace dorvaFen.Adapter.StandardAdapter
             // serviceInstaller2
             // 
             this.serviceInstaller2.Description = "Stores outgoing dorvaFen messages locally to be later forwarded to the dorvaFen Gateway when connection becomes available.";
-            this.serviceInstaller2.DisplayName = "Dorvafen Standard Adapter Store &amp; Forward Service";
-            this.serviceInstaller2.ServiceName = "Dorvafen Standard Adapter Store &amp; Forward Service";
+            this.serviceInstaller2.DisplayName = "Dorvafen Standard Adapter Store & Forward Service";
+            this.serviceInstaller2.ServiceName = "Dorvafen Standard Adapter Store & Forward Service";
             this.serviceInstaller2.StartType = System.ServiceProcess.ServiceStartMode.Automatic;
             // 
             // ProjectInstaller
