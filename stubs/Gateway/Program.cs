@@ -17,7 +17,7 @@ namespace Dorvafen.Gateway
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single)]
     public class GatewayService : IInterfaceService
     {
-        private static string QueueFolder
+        internal static string QueueFolder
         {
             get { return ConfigurationManager.AppSettings["Gateway.QueueFolder"]; }
         }
@@ -70,7 +70,7 @@ namespace Dorvafen.Gateway
             using (ServiceHost host = new ServiceHost(new GatewayService()))
             {
                 host.Open();
-                Console.WriteLine("Dorvafen Gateway stand-in listening; queue folder {0}. Enter or Ctrl-C stops it.", Path.GetFullPath(ConfigurationManager.AppSettings["Gateway.QueueFolder"]));
+                Console.WriteLine("Dorvafen Gateway stand-in listening; queue folder {0}. Enter or Ctrl-C stops it.", Path.GetFullPath(GatewayService.QueueFolder));
                 // With no console input (started in the background) it runs until killed.
                 if (Console.ReadLine() == null)
                 {

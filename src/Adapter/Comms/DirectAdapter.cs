@@ -81,8 +81,7 @@ namespace dorvaFen.Adapter.Comms
                 {
                     if (_keptClient != null && _keptClient.State == CommunicationState.Faulted)
                     {
-                        _keptClient.Abort();
-                        _keptClient = null;
+                        ResetConnection();
                     }
                     if (_keptClient == null)
                     {
