@@ -8,9 +8,7 @@ namespace dorvaFen.Adapter.Common.Helpers
         public const string E99018 = "E99018";
         public const string E99022 = "E99022";
         public const string E99027 = "E99027";
-        public const string E99029 = "E99029";
         public const string E99030 = "E99030";
-        public const string E99031 = "E99031";
         public const string E99033 = "E99033";
     }
 }

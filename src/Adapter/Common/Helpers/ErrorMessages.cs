@@ -2,7 +2,6 @@ namespace dorvaFen.Adapter.Common.Helpers
 {
     public static class ErrorMessages
     {
-        public const string E00001 = "The dorvaFen Gateway is unavailable.";
         public const string E99006 = "The dorvaFen Gateway returned an error.";
         public const string E99016 = "The message could not be delivered and has been stored for later delivery.";
         public const string E99018 = "A SCID could not be generated.";
