@@ -35,7 +35,7 @@ namespace Adapter.Tests
             DorvafenAdapterMessage reply;
             using (ServiceHost host = new ServiceHost(new AdapterService(), new Uri[0]))
             {
-                host.AddServiceEndpoint(typeof(dorvaFen.Adapter.Common.Interfaces.IScriptExchangeAdapterOutbound), new BasicHttpBinding { HostNameComparisonMode = HostNameComparisonMode.Exact }, address);
+                host.AddServiceEndpoint(typeof(dorvaFen.Adapter.Common.Interfaces.IScriptExchangeAdapterOutbound), new BasicHttpBinding(), address);
                 host.Open();
                 ScriptExchangeAdapterOutboundClient client = new ScriptExchangeAdapterOutboundClient(new BasicHttpBinding(), new EndpointAddress(address));
                 reply = client.SendDorvafenMessage(Script, "NewPrescription", conversation, "PHARMACY01");

@@ -30,7 +30,7 @@ namespace Adapter.Tests
         public TestGateway()
         {
             host = new ServiceHost(this, new Uri[0]);
-            host.AddServiceEndpoint(typeof(IInterfaceService), new BasicHttpBinding { HostNameComparisonMode = HostNameComparisonMode.Exact }, "http://localhost:8740/Gateway");
+            host.AddServiceEndpoint(typeof(IInterfaceService), new BasicHttpBinding(), "http://localhost:8740/Gateway");
             host.Open();
         }
 
