@@ -44,15 +44,20 @@ namespace dorvaFen.Adapter.StandardAdapter
             }
             catch (Exception ex)
             {
-                // Start errors are only written to the event log, so the service can report
-                // running with no host open.
+                // Start errors are written to the event log and rethrown, so the service does not
+                // report running with no host open.
                 EventLog.WriteEntry("Dorvafen Standard Adapter Service", String.Format("error starting service {0} {1}",ex.Message,ex.StackTrace), EventLogEntryType.Error);
+                throw;
             }
         }
 
         protected override void OnStop()
         {
             // Close and release service host object
+            if (_host != null && _host.State == CommunicationState.Faulted)
+            {
+                _host.Abort();
+            }
             if (_host != null
                 && _host.State != CommunicationState.Closed)
             {
