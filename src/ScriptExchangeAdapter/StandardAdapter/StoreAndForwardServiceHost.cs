@@ -42,6 +42,8 @@ namespace Dorvafen.ScriptExchangeAdapter.StandardAdapter
         protected override void OnStop()
         {
             timer.Enabled = false;
+            // A forwarding round still running turns the timer back on: with no handler, it forwards nothing.
+            timer.Elapsed -= timer_Tick;
             if (host != null && host.State != CommunicationState.Closed) { 
                 host.Close(); 
             }
