@@ -6,6 +6,7 @@ using System.Data;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography.X509Certificates;
 using System.ServiceProcess;
 using System.Xml;
 using dorvaFen.Adapter.Common.Configuration;
@@ -21,7 +22,7 @@ namespace dorvaFen.Adapter.StandardAdapter
         /// <summary>
         /// Not read anywhere in this class.
         /// </summary>
-        const int STORE_NAME = 6;
+        const StoreName STORE_NAME = StoreName.Root;
         
         public ProjectInstaller()
         {
