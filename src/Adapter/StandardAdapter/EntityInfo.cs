@@ -63,7 +63,7 @@ namespace dorvaFen.Adapter.StandardAdapter
             }
             else
             {
-                return _timings.Sum()/Convert.ToDouble(_timings.Count);
+                return _timings.Sum()/_timings.Count;
             }
         }
 
